@@ -21,7 +21,7 @@ public static class Program
                 Console.WriteLine(Command(words) ?? Status());
             }
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
-                Console.WriteLine("error: " + words[0] + " needs a number");
+                Console.WriteLine("error: bad or missing value for " + words[0]);
             }
         }
     }
