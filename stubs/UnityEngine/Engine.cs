@@ -30,15 +30,15 @@ namespace UnityEngine
         public static void Frame()
         {
             if (SceneManager.pending >= 0) Load();
-            foreach (MonoBehaviour b in Behaviours().Where(b => !b.started)) {
+            foreach (MonoBehaviour b in Live<MonoBehaviour>().Where(b => !b.started)) {
                 b.started = true;
                 Send(b, "Start");
             }
             if (Time.timeScale != 0) {
-                foreach (MonoBehaviour b in Behaviours()) Send(b, "FixedUpdate");
+                foreach (MonoBehaviour b in Live<MonoBehaviour>()) Send(b, "FixedUpdate");
                 Overlaps();
             }
-            foreach (MonoBehaviour b in Behaviours()) Send(b, "Update");
+            foreach (MonoBehaviour b in Live<MonoBehaviour>()) Send(b, "Update");
             foreach (Routine r in routines.ToArray()) {
                 if (r.owner.destroyed || Time.now + 1e-4 >= r.until && !Step(r)) routines.Remove(r);
             }
@@ -60,15 +60,16 @@ namespace UnityEngine
             Awake(objects.Skip(first).ToList());
         }
 
-        static List<MonoBehaviour> Behaviours()
+        // The components of active scene objects, as they are now.
+        internal static List<T> Live<T>()
         {
-            return objects.Where(Active).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
+            return objects.Where(Active).SelectMany(g => g.components).OfType<T>().ToList();
         }
 
         // Two colliders whose centres come closer than the sum of their radii each get the other.
         static void Overlaps()
         {
-            List<Collider2D> all = objects.Where(Active).SelectMany(g => g.components).OfType<Collider2D>().ToList();
+            List<Collider2D> all = Live<Collider2D>();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++) {
                 for (int j = i + 1; j < all.Count; j++) {

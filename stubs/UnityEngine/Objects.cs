@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.objects.Where(Engine.Active).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+            return Engine.Live<T>().FirstOrDefault();
         }
 
         public static void DontDestroyOnLoad(Object target) { (target as GameObject).kept = true; }
