@@ -140,7 +140,7 @@ public class MainLogic : MonoBehaviour
 
     public void LoseHeart() {
         // With no hearts left the game is already over.
-        if (hearts.childCount == 0) return;
+        if (life == 0) return;
         Transform tmp = hearts;
         // Assumes one heart child per life, so the heart for life N is child N-1.
         int ind = --life;

@@ -203,6 +203,14 @@ public class Jobs
         Assert.Contains("hearts=0 level=1", Program.Status());
         Assert.Contains("music=track0 paused panel=end", Program.Status());
         Assert.EndsWith($"end: score={game.scoreText.text} level=1 special=0/0", Program.Status());
+
+        // Two balls that pass the end line in one step take the last heart once.
+        game = Open();
+        game.LoseHeart();
+        game.LoseHeart();
+        foreach (float x in new[] { -3.9f, 3.9f }) UnityEngine.Object.Instantiate(game.spawn.GetComponent<Spawn>().prefab, new Vector3(x, -4.9f), Quaternion.identity).parent = game.spawn;
+        Assert.True(Until(() => game.EndPanel.gameObject.activeSelf));
+        Assert.Contains("hearts=0", Program.Status());
     }
 
     [Fact]
