@@ -61,11 +61,11 @@ public class Flat : MonoBehaviour
 
     void KeyboardController() {
         if (Input.GetKey(KeyCode.RightArrow)) {
-            angle -= 0.01f;
+            angle -= delta;
             transform.Rotate(new Vector3(0, 0, angle));
         }
         else if (Input.GetKey(KeyCode.LeftArrow)) {
-            angle += 0.01f;
+            angle += delta;
             transform.Rotate(new Vector3(0, 0, angle));
         }
         else {
