@@ -141,10 +141,9 @@ public class MainLogic : MonoBehaviour
     public void LoseHeart() {
         // With no hearts left the game is already over.
         if (life == 0) return;
-        Transform tmp = hearts;
         // Assumes one heart child per life, so the heart for life N is child N-1.
         int ind = --life;
-        Destroy(tmp.GetChild(ind).gameObject);
+        Destroy(hearts.GetChild(ind).gameObject);
         StartCoroutine("Water");
         if(life == 0) {
             // A timeScale of 0 freezes physics steps and scaled waits; End and Replay set it back
