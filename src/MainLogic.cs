@@ -96,7 +96,7 @@ public class MainLogic : MonoBehaviour
     {
         scoreText.text = score.ToString();
         // A ball below the end line costs a life; it respawns only while lives remain.
-        if (ball && ball.transform.position.y < endY) {
+        if (ball && ball.position.y < endY) {
             if (!muteSounds) {
                 AudioSource.PlayClipAtPoint(ball.GetComponent<AudioSource>().clip, new Vector3(0, 0));
             }
@@ -123,7 +123,7 @@ public class MainLogic : MonoBehaviour
         // clone.
         ball = Instantiate(ball, new Vector3(0, 0), Quaternion.identity);
         Destroy(tmp.gameObject);
-        flat.transform.rotation = Quaternion.identity;
+        flat.rotation = Quaternion.identity;
         flat.GetComponent<Flat>().Init();
 
         // Clears every ball still waiting or falling under spawn.

@@ -37,10 +37,10 @@ public class Spawn : MonoBehaviour
     void Start()
     {
         // left and right are opposite corners of the spawn area; left gives the minimums.
-        x_min = left.transform.position.x;
-        x_max = right.transform.position.x;
-        y_min = left.transform.position.y;
-        y_max = right.transform.position.y;
+        x_min = left.position.x;
+        x_max = right.position.x;
+        y_min = left.position.y;
+        y_max = right.position.y;
 
         float rndX = Random.Range(x_min, x_max), rndY = Random.Range(y_min, y_max);
 
